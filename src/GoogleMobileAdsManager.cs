@@ -74,6 +74,8 @@ public class GoogleMobileAdsManager : MonoBehaviour
 
         isFullRequesting = true;
         Debug.Log("Admob Id: " + _fullId);
+        if (interstitial != null)
+            interstitial.Destroy();
         interstitial = new InterstitialAd(_fullId);
         // Called when an ad request has successfully loaded.
         interstitial.OnAdLoaded += HandleInterstitialLoaded;

@@ -135,6 +135,12 @@ namespace GoogleMobileAds.Api
         {
             ShowFullScreen(null);
         }
+
+        // Releases the ad; the stand-in has nothing native to free, so it only writes a line.
+        public void Destroy()
+        {
+            Console.WriteLine("InterstitialAd " + adUnitId + " destroyed");
+        }
     }
 
     public class RewardBasedVideoAd : Ad

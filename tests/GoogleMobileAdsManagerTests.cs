@@ -113,5 +113,6 @@ public class GoogleMobileAdsManagerTests
         Assert.False(goesOn);
         WaitFor(() => goesOn);
         WaitFor(() => ads.interstitial != shown && ads.interstitial.IsLoaded());
+        Assert.Contains("InterstitialAd full destroyed", Output());
     }
 }
